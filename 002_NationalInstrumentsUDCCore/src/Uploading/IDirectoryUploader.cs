@@ -1,0 +1,12 @@
+namespace NationalInstruments.UDC.Core.Uploading
+{
+    /// <summary>
+    /// Files are deleted after they upload.
+    /// </summary>
+    public interface IDirectoryUploader
+    {
+        // Uploads and deletes .zip archives in directory
+        // Returns the number of successful uploads
+        int UploadAndDeleteArchivesInDirectory(string directory, string destination, string udcId, long maxFileSize);
+    }
+}
