@@ -171,7 +171,7 @@ namespace NationalInstruments.UDC.Ceip.Internal
       catch (Exception ex)
       {
         udcLogger.LogException($"{Name}: IVLAConfigUpdater.UpdateStatusBasedOnVLA", ex);
-        return ExitCode.Failure;
+        return ExitCode.ExecutionFailure;
       }
 
       return ExitCode.Success;

@@ -88,6 +88,10 @@ namespace NationalInstruments.UDC.Core.Configuration
         // if 1, we're in 'manual' mode, must provide command line args
         Manual,
         // If 2, Send all data in upload folder right away when we fire up, but still respet kill switches.
-        ForceSend 
+        ForceSend,
+        // If 3, log the system info on every run, even when no upload is due, but upload nothing.
+        Upload,
+        // If 4, log the system info and upload on every run, whether or not an upload is due.
+        Both
     }
 }

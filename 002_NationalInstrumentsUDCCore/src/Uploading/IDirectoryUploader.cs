@@ -6,7 +6,7 @@ namespace NationalInstruments.UDC.Core.Uploading
     public interface IDirectoryUploader
     {
         // Uploads and deletes .zip archives in directory
-        // Returns the number of successful uploads
+        // Returns the number of archives skipped for being larger than maxFileSize
         int UploadAndDeleteArchivesInDirectory(string directory, string destination, string udcId, long maxFileSize);
     }
 }

@@ -108,5 +108,12 @@ namespace NationalInstruments.UDC.Core.Configuration.Internal
 
         [DllImport(_libraryName, CallingConvention = CallingConvention.Cdecl, BestFitMapping = false, CharSet = CharSet.Ansi)]
         internal static extern int GetTestMode(UdcApplicationType udcApplicationType);
+
+        /// <summary>
+        /// Asks the licensing service for the volume licence agreement's result; a negative code
+        /// means the service could not answer.
+        /// </summary>
+        [DllImport(_libraryName, CallingConvention = CallingConvention.Cdecl, BestFitMapping = false, CharSet = CharSet.Ansi)]
+        internal static extern int GetVLASetting(out int vlaResult);
     }
 }
