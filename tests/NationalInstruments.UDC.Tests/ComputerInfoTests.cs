@@ -105,7 +105,7 @@ namespace NationalInstruments.UDC.Tests
             using (var settings = new TestSettings())
             {
                 settings.UseData("SYSCFG_DATA",
-                    "hardware\tdaq\tproduct\tProductName=USB-6001\tProductId=30070\tSerialNumber=1A\tVendorName=NI\tVendorId=4243\tConnectsToBusType=USB\tIsSimulated=True",
+                    "hardware\tdaq\tproduct\tProductName=USB-DAQ\tProductId=1234\tSerialNumber=1A\tVendorName=Example\tVendorId=5678\tConnectsToBusType=USB\tIsSimulated=True",
                     "hardware\tserial\tresource\tProductName=COM1",
                     "hardware\tserial\tresource\tProductId=0",
                     "hardware\tnetwork\tproduct\tProductName=Remote",
@@ -114,7 +114,7 @@ namespace NationalInstruments.UDC.Tests
 
                 new SysCfgComputerInfoLogger(logger).LogComputerInfo();
 
-                Assert.Equal("[{\"ProductName\":\"USB-6001\",\"ProductId\":\"30070\",\"SerialNumber\":\"1A\",\"VendorName\":\"NI\",\"VendorId\":\"4243\",\"BusType\":\"USB\",\"IsSimulated\":\"True\"},"
+                Assert.Equal("[{\"ProductName\":\"USB-DAQ\",\"ProductId\":\"1234\",\"SerialNumber\":\"1A\",\"VendorName\":\"Example\",\"VendorId\":\"5678\",\"BusType\":\"USB\",\"IsSimulated\":\"True\"},"
                            + "{\"ProductName\":\"COM1\",\"ProductId\":\"0\",\"SerialNumber\":\"\",\"VendorName\":\"\",\"VendorId\":\"0\",\"BusType\":\"\",\"IsSimulated\":\"False\"}]",
                              logger.Value("SYSCFG_HARDWARE"));
                 Assert.Equal("[{\"Title\":\"Driver\",\"Id\":\"drv\",\"Version\":\"1.0\"}]", logger.Value("SYSCFG_SOFTWARE"));
@@ -126,12 +126,12 @@ namespace NationalInstruments.UDC.Tests
         {
             using (var settings = new TestSettings())
             {
-                settings.UseData("SYSCFG_DATA", "hardware\tdaq\tproduct\tProductName=USB-6001", "software\tTitle=Driver\tId=drv");
+                settings.UseData("SYSCFG_DATA", "hardware\tdaq\tproduct\tProductName=USB-DAQ", "software\tTitle=Driver\tId=drv");
                 var logger = new RecordingLogger();
 
                 new SysCfgComputerInfoLogger(logger).LogComputerInfo();
 
-                Assert.Contains("USB-6001", logger.Value("SYSCFG_HARDWARE"));
+                Assert.Contains("USB-DAQ", logger.Value("SYSCFG_HARDWARE"));
                 Assert.StartsWith("SysCfgComputerInfoLogger: LogSoftwareInfo", logger.Value("EXCEPTION"));
             }
         }

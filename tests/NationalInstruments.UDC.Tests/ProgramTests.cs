@@ -26,7 +26,7 @@ namespace NationalInstruments.UDC.Tests
             using (var settings = new TestSettings())
             {
                 settings.UseData("WMI_DATA", "Win32_Bios\tVersion=1.2");
-                settings.UseData("SYSCFG_DATA", "hardware\tdaq\tproduct\tProductName=USB-6001");
+                settings.UseData("SYSCFG_DATA", "hardware\tdaq\tproduct\tProductName=USB-DAQ");
                 var uploads = Path.Combine(settings.Folder, "uploads");
                 using (var server = new UploadServerProcess(uploads))
                 {
@@ -39,7 +39,7 @@ namespace NationalInstruments.UDC.Tests
 
                 var uploaded = Directory.GetFiles(uploads, "*.zip", SearchOption.AllDirectories).Single();
                 var systemInfo = ReadSingleEntry(uploaded);
-                foreach (var record in new[] { "CLIENT_ID=SYSTEM_INFO", "SYSCFG_HARDWARE=[{\"ProductName\":\"USB-6001\"", "DIRECTX_INFO=", "BIOS=Version=1.2;", "INTERNAL_STATUS=Internal", "MONITOR_INFO=Count=1", "UDC_PATH_EXISTS=", "END_TIME=" })
+                foreach (var record in new[] { "CLIENT_ID=SYSTEM_INFO", "SYSCFG_HARDWARE=[{\"ProductName\":\"USB-DAQ\"", "DIRECTX_INFO=", "BIOS=Version=1.2;", "INTERNAL_STATUS=Internal", "MONITOR_INFO=Count=1", "UDC_PATH_EXISTS=", "END_TIME=" })
                 {
                     Assert.Contains("\n" + record, "\n" + systemInfo);
                 }
