@@ -3,6 +3,7 @@
 // environment variable WMI_DATA (format in the README). With no such file, Get throws, as WMI
 // does where it is not available.
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 
@@ -56,6 +57,13 @@ namespace System.Management
         }
     }
 
+    public sealed class ManagementObjectCollection : ReadOnlyCollection<ManagementBaseObject>
+    {
+        internal ManagementObjectCollection(IList<ManagementBaseObject> rows) : base(rows)
+        {
+        }
+    }
+
     public class ManagementObjectSearcher : IDisposable
     {
         private readonly SelectQuery query;
@@ -69,7 +77,7 @@ namespace System.Management
         {
         }
 
-        public IEnumerable<ManagementBaseObject> Get()
+        public ManagementObjectCollection Get()
         {
             var path = Environment.GetEnvironmentVariable("WMI_DATA");
             if (!File.Exists(path))
@@ -96,7 +104,7 @@ namespace System.Management
                 rows = rows.Where(row => string.Equals(row.GetPropertyValue(condition[0].Trim()) as string, value, StringComparison.OrdinalIgnoreCase));
             }
 
-            return rows.ToList();
+            return new ManagementObjectCollection(rows.ToList());
         }
 
         public void Dispose()

@@ -166,9 +166,9 @@ namespace NationalInstruments.UDC.Tests
             logger = new ComputerInfoLoggerKillSwitchDecorator(logger, () => killSwitch);
 
             logger.LogComputerInfo();
+            Assert.Equal("", calls);
             killSwitch = false;
             logger.LogComputerInfo();
-
             Assert.Equal("prepare;log;", calls);
         }
 

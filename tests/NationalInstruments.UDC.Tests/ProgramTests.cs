@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace NationalInstruments.UDC.Tests
     public class ProgramTests
     {
         [Fact]
-        public void ProgramUploadsTheSystemInfoOnceAndMovesTheScheduleOn()
+        public void ProgramRunUploadsTheSystemInfoAndTheNextRunReadsTheMovedSchedule()
         {
             using (var settings = new TestSettings())
             {
@@ -32,7 +33,12 @@ namespace NationalInstruments.UDC.Tests
                 {
                     File.WriteAllText(settings.SettingsPath, $"[common]\nUploadServer={server.Url}\nInternalStatusServerToPing=127.0.0.1\nAccessibilityInfoKillSwitch=true\n");
 
-                    Assert.Equal(0, CeipConsoleRunner.Main(new[] { "32" }));
+                    using (var firstRun = Process.Start(new ProcessStartInfo("mono", "NationalInstruments.UDC.Ceip.exe 32") { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory }))
+                    {
+                        firstRun.WaitForExit();
+                        Assert.Equal(0, firstRun.ExitCode);
+                    }
+
                     Assert.True(new Config(UdcApplicationType.Ceip).GetNextUploadTime("Ceip") > DateTime.Now.AddDays(6));
                     Assert.Equal(0, CeipConsoleRunner.Main(new string[0]));
                 }
