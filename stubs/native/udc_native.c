@@ -90,22 +90,25 @@ static void store_add(Store *store, const char *section, const char *key, const 
     store->count++;
 }
 
+static void entry_free(Entry *entry)
+{
+    free(entry->section);
+    free(entry->key);
+    free(entry->value);
+}
+
 static void store_free(Store *store)
 {
     for (int i = 0; i < store->count; i++)
     {
-        free(store->entries[i].section);
-        free(store->entries[i].key);
-        free(store->entries[i].value);
+        entry_free(&store->entries[i]);
     }
     free(store->entries);
 }
 
 static void store_remove(Store *store, int index)
 {
-    free(store->entries[index].section);
-    free(store->entries[index].key);
-    free(store->entries[index].value);
+    entry_free(&store->entries[index]);
     store->entries[index] = store->entries[--store->count];
 }
 

@@ -82,10 +82,7 @@ namespace NationalInstruments.UDC.Tests
 
         internal UploadServerProcess(string folder)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            Url = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/upload/";
-            listener.Stop();
+            Url = $"http://127.0.0.1:{FreePort()}/upload/";
             process = Process.Start(new ProcessStartInfo("mono", $"UploadServer.exe {Url} {folder}")
             {
                 UseShellExecute = false,
@@ -96,6 +93,18 @@ namespace NationalInstruments.UDC.Tests
         }
 
         internal string Url { get; }
+
+        /// <summary>
+        /// A loopback port that nothing listens on.
+        /// </summary>
+        internal static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
 
         public void Dispose()
         {

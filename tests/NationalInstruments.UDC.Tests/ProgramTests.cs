@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using NationalInstruments.UDC.Ceip;
 using NationalInstruments.UDC.Ceip.Internal;
@@ -95,7 +93,7 @@ namespace NationalInstruments.UDC.Tests
         [Fact]
         public void FailedLicenceRefreshAndFailedUploadAreLoggedWhileTheRunGoesOn()
         {
-            using (var settings = new TestSettings($"[common]\nUploadServer=http://127.0.0.1:{ClosedPort()}/upload/\n"))
+            using (var settings = new TestSettings($"[common]\nUploadServer=http://127.0.0.1:{UploadServerProcess.FreePort()}/upload/\n"))
             {
                 var config = new Config(UdcApplicationType.Ceip);
                 var strategy = new CeipCoordinatorStrategy(new NativeLogger(UdcApplicationType.Ceip), config, new ThrowingVlaConfigUpdater(), new FileHelper());
@@ -152,15 +150,6 @@ namespace NationalInstruments.UDC.Tests
             {
                 return reader.ReadToEnd();
             }
-        }
-
-        private static int ClosedPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private sealed class ThrowingVlaConfigUpdater : IVLAConfigUpdater

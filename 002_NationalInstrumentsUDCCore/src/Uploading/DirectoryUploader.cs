@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using NationalInstruments.UDC.Core.Configuration;
 using NationalInstruments.UDC.Core.Helpers;
@@ -32,7 +31,7 @@ namespace NationalInstruments.UDC.Core.Uploading
         {
             var skipped = 0;
             foreach (var archivePath in fileHelper.EnumerateFilesInDirectory(directory)
-                                                  .Where(path => path.EndsWith(DirectoryZipper.ArchiveExtension, StringComparison.OrdinalIgnoreCase))
+                                                  .Where(DirectoryZipper.IsArchive)
                                                   .ToList())
             {
                 if (fileHelper.FileSize(archivePath) > maxFileSize)

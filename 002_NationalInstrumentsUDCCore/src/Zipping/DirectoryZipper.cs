@@ -44,7 +44,7 @@ namespace NationalInstruments.UDC.Core.Zipping
             string archivePath = null;
             foreach (var filePath in fileHelper.EnumerateFilesInDirectory(directory).ToList())
             {
-                if (filePath.EndsWith(ArchiveExtension, StringComparison.OrdinalIgnoreCase) || !fileHelper.FileReadable(filePath))
+                if (IsArchive(filePath) || !fileHelper.FileReadable(filePath))
                 {
                     continue;
                 }
@@ -57,6 +57,11 @@ namespace NationalInstruments.UDC.Core.Zipping
                 zipper.Zip(directory, Path.GetFileName(filePath), Path.GetFileName(archivePath));
                 fileHelper.DeleteFile(filePath);
             }
+        }
+
+        internal static bool IsArchive(string path)
+        {
+            return path.EndsWith(ArchiveExtension, StringComparison.OrdinalIgnoreCase);
         }
     }
 }
