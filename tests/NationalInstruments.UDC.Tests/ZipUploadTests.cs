@@ -71,6 +71,7 @@ namespace NationalInstruments.UDC.Tests
                     server.Dispose();
                     Assert.Throws<WebException>(() => uploader.UploadAndDeleteArchivesInDirectory(archives, server.Url, "ceip-2", 10));
                 }
+                Assert.Throws<UriFormatException>(() => uploader.UploadAndDeleteArchivesInDirectory(archives, null, "ceip-2", 10));
 
                 Assert.True(File.Exists(Path.Combine(archives, "three.zip")));
             }

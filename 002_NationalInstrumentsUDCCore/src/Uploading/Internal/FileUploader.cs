@@ -14,7 +14,7 @@ namespace NationalInstruments.UDC.Core.Uploading.Internal
             var address = $"{destination}?udcId={Uri.EscapeDataString(udcId)}&machineId={Uri.EscapeDataString(machineId)}&fileName={Uri.EscapeDataString(Path.GetFileName(filePath))}";
             using (var client = new WebClient())
             {
-                client.UploadData(address, "POST", File.ReadAllBytes(filePath));
+                client.UploadData(new Uri(address), "POST", File.ReadAllBytes(filePath));
             }
         }
     }
