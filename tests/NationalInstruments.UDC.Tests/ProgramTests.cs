@@ -109,7 +109,7 @@ namespace NationalInstruments.UDC.Tests
         }
 
         [Fact]
-        public void TestModesLogOrUploadWhenNoUploadIsDue()
+        public void TestModesLogAndUploadWhenNoUploadIsDue()
         {
             using (var settings = new TestSettings($"[Ceip]\nNextUploadTime={DateTime.Now.AddDays(1):o}\nTestMode=3\n"))
             {
@@ -119,11 +119,12 @@ namespace NationalInstruments.UDC.Tests
 
                 Assert.Equal(ExitCode.Success, strategy.Run(new RecordingLogger()));
                 Assert.Single(Directory.GetFiles(settings.LoggingDirectory, "*.zip"));
-                Assert.Equal(0, uploader.Calls);
+                Assert.Equal(1, uploader.Calls);
+                Assert.InRange(config.GetNextUploadTime("Ceip"), DateTime.Now.AddDays(6), DateTime.Now.AddDays(8));
 
                 config.WriteSetting("Ceip", "TestMode", "4");
                 Assert.Equal(ExitCode.Success, strategy.Run(new RecordingLogger()));
-                Assert.Equal(1, uploader.Calls);
+                Assert.Equal(2, uploader.Calls);
             }
         }
 

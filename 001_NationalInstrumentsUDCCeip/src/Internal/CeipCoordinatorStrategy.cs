@@ -144,16 +144,12 @@ namespace NationalInstruments.UDC.Ceip.Internal
       // due upload.
       this.directoryZipper.Zip(baseDirectory);
 
-      if (shouldUploadFiles || testMode == TestMode.Both)
+      // The Upload and Both test modes upload even when the schedule is not yet due.
+      if (shouldUploadFiles || testMode == TestMode.Upload || testMode == TestMode.Both)
       {
-        // The outer condition lets the Both test mode upload even when the schedule is not yet
-        // due.
-        if (testMode != TestMode.Upload)
-        {
-          UploadLogs(udcLogger, baseDirectory);
+        UploadLogs(udcLogger, baseDirectory);
 
-          UploadLegacyLogs(udcLogger, baseDirectory);
-        }
+        UploadLegacyLogs(udcLogger, baseDirectory);
       }
 
       return exitCode;

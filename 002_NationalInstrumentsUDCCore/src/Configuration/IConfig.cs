@@ -89,7 +89,7 @@ namespace NationalInstruments.UDC.Core.Configuration
         Manual,
         // If 2, Send all data in upload folder right away when we fire up, but still respet kill switches.
         ForceSend,
-        // If 3, log the system info on every run, even when no upload is due, but upload nothing.
+        // If 3, log the system info and upload on every run, whether or not an upload is due.
         Upload,
         // If 4, log the system info and upload on every run, whether or not an upload is due.
         Both
