@@ -57,9 +57,16 @@ namespace System.Management
         }
     }
 
-    public sealed class ManagementObjectCollection : ReadOnlyCollection<ManagementBaseObject>
+    public sealed class ManagementObjectCollection : ReadOnlyCollection<ManagementBaseObject>, IDisposable
     {
         internal ManagementObjectCollection(IList<ManagementBaseObject> rows) : base(rows)
+        {
+        }
+
+        /// <summary>
+        /// The rows are plain memory, so there is nothing to release.
+        /// </summary>
+        public void Dispose()
         {
         }
     }

@@ -74,10 +74,9 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Registry
 
         public override int GetHashCode()
         {
-            // The PerMonitorScaling hash is the reference hash of the sequence, so two equal
-            // sequences held in different instances usually hash differently even though Equals is
-            // true. Any null field throws here.
-            return HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( AppsUseLightTheme.GetHashCode(), HighContrast.GetHashCode() ), LogPixels.GetHashCode() ), DesktopDPIOverride.GetHashCode() ), Win8DpiScaling.GetHashCode() ), PerMonitorScaling.GetHashCode() );
+            // PerMonitorScaling is hashed element by element in order, as Equals compares it. Any
+            // null field throws here.
+            return HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( HashCodeHelper.CombineHashCodes( AppsUseLightTheme.GetHashCode(), HighContrast.GetHashCode() ), LogPixels.GetHashCode() ), DesktopDPIOverride.GetHashCode() ), Win8DpiScaling.GetHashCode() ), PerMonitorScaling.Aggregate( 0, ( hash, scaling ) => HashCodeHelper.CombineHashCodes( hash, scaling?.GetHashCode() ) ) );
         }
     }
 

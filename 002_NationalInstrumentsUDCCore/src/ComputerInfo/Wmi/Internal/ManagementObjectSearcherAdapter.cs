@@ -25,10 +25,13 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Wmi.Internal
         public IEnumerable<IManagementBaseObjectAdapter> Get()
         {
             // Runs lazily: the WMI query executes only when the result is enumerated, and again on
-            // each enumeration.
-            foreach(ManagementBaseObject managementBaseObject in wrappedManagementObjectSearcher.Get())
+            // each enumeration; each result collection is released when its enumeration ends.
+            using (var managementObjectCollection = wrappedManagementObjectSearcher.Get())
             {
-                yield return new ManagementBaseObjectAdapter(managementBaseObject);
+                foreach(ManagementBaseObject managementBaseObject in managementObjectCollection)
+                {
+                    yield return new ManagementBaseObjectAdapter(managementBaseObject);
+                }
             }
         }
 

@@ -45,12 +45,15 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Wmi.Internal
 
             var fieldValues = new List<string>();
             // Enumerates once into a list, so the query runs once and callers can enumerate the
-            // result several times.
-            foreach (var managementBaseObject in managementObjectSearcherAdapter.Get())
+            // result several times; the searcher is released once the list is full.
+            using (managementObjectSearcherAdapter)
             {
-                // A null property value is added as null rather than skipped, so the list has one
-                // entry per row.
-                fieldValues.Add(managementBaseObject.GetPropertyValue(field)?.ToString());
+                foreach (var managementBaseObject in managementObjectSearcherAdapter.Get())
+                {
+                    // A null property value is added as null rather than skipped, so the list has
+                    // one entry per row.
+                    fieldValues.Add(managementBaseObject.GetPropertyValue(field)?.ToString());
+                }
             }
             return fieldValues;
         }
