@@ -12,7 +12,7 @@ namespace NationalInstruments.UDC.Core
         string GlobalMutexName { get; }
         string Name { get; }
         bool ShouldLogSession { get; }
-        public IConfig Config { get; }
+        IConfig Config { get; }
         /// <summary>
         /// The returned code is what the process reports on exit.
         /// </summary>

@@ -253,7 +253,7 @@ namespace NationalInstruments.UDC.Ceip.Internal
     private void UploadDirectory(ILogger udcLogger, string directory)
     {
       // Accounting for the zipping overhead on files which are only slightly larger than MaxZipSize.
-      var maxZipSize = Convert.ToInt64(Config.GetMaxZipSize()) + 102400;
+      var maxZipSize = Config.GetMaxZipSize() + 102400;
 
       var numFilesSkipped = this.directoryUploader.UploadAndDeleteArchivesInDirectory(directory, Config.UploadServer, ClientId, maxZipSize);
       if (numFilesSkipped != 0)

@@ -71,7 +71,7 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Wmi
 
         #endregion
 
-        #region contructors
+        #region constructors
 
         /// <summary>
         /// Initializes a new instance of the <see cref="WmiComputerInfoLogger"/> class.
@@ -332,7 +332,7 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Wmi
                 // would report OnlyHardDiskDrives.
                 if (mediaTypes.Count() == 0)
                 {
-                    logger.LogWarning($"No physical drives reported.");
+                    logger.LogWarning("No physical drives reported.");
                     return;
                 }
 

@@ -32,7 +32,7 @@ namespace NationalInstruments.UDC.Core.ComputerInfo.Wmi.Internal
                 // The split makes at most two parts, so only the first '=' separates key from
                 // value; a line without '=', or with nothing before or after it, is skipped.
                 var data = currentLine.Split(splitCharacter, MaxTokens, System.StringSplitOptions.RemoveEmptyEntries);
-                if (data.Length == 2)
+                if (data.Length == MaxTokens)
                 {
                     var key = data[0].Trim();
                     // Surrounding quotes are removed, so NAME="Ubuntu" becomes Ubuntu.
