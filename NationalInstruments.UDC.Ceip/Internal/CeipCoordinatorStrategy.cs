@@ -131,11 +131,11 @@ namespace NationalInstruments.UDC.Ceip.Internal
 
       // Schedule check: uploads are due once the current local time is past the stored next upload
       // time.
-      bool shouldUploadFiles = DateTime.Now > Config.GetNextUploadTime("Ceip", "");
+      // The Upload and Both test modes log and upload even when the schedule is not yet due.
+      bool shouldUploadFiles = DateTime.Now > Config.GetNextUploadTime("Ceip", "") || testMode == TestMode.Upload || testMode == TestMode.Both;
 
-      // System info is logged when an upload is due or the test mode includes Upload, so fresh
-      // details go into this run's archives.
-      if (shouldUploadFiles || testMode == TestMode.Upload || testMode == TestMode.Both)
+      // System info is logged when an upload is due, so fresh details go into this run's archives.
+      if (shouldUploadFiles)
       {
         LogPerUploadLogs();
       }
@@ -144,8 +144,7 @@ namespace NationalInstruments.UDC.Ceip.Internal
       // due upload.
       this.directoryZipper.Zip(baseDirectory);
 
-      // The Upload and Both test modes upload even when the schedule is not yet due.
-      if (shouldUploadFiles || testMode == TestMode.Upload || testMode == TestMode.Both)
+      if (shouldUploadFiles)
       {
         UploadLogs(udcLogger, baseDirectory);
 
