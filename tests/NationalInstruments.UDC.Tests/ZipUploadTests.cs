@@ -35,7 +35,13 @@ namespace NationalInstruments.UDC.Tests
                 Assert.Equal(new[] { "open.log", "waiting.zip" }, Directory.GetFiles(logs).Select(Path.GetFileName).Where(name => name.Length < 15).OrderBy(name => name));
                 Assert.Equal("not zipped again", File.ReadAllText(Path.Combine(logs, "waiting.zip")));
                 var archives = Directory.GetFiles(logs, "*.zip").Where(path => !path.EndsWith("waiting.zip")).ToList();
-                var entries = archives.Select(path => ZipFile.OpenRead(path).Entries.Select(entry => entry.Name).ToList()).ToList();
+                var entries = archives.Select(path =>
+                {
+                    using (var archive = ZipFile.OpenRead(path))
+                    {
+                        return archive.Entries.Select(entry => entry.Name).ToList();
+                    }
+                }).ToList();
                 Assert.Equal(new[] { "a.log", "b.log", "big.log", "c.log" }, entries.SelectMany(names => names).OrderBy(name => name));
                 Assert.Equal(3, archives.Count);
                 Assert.All(archives.Where((path, index) => entries[index].Count > 1), path => Assert.InRange(new FileInfo(path).Length, 0, 4000));
